@@ -295,7 +295,7 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 				var url = cardInfo[0];
 				var resourcesPath = cardInfo[1];
 				
-				TextureHelper.SaveTextureToFile(url, resourcesPath);
+				TextureHelper.SaveTextureToFile(resourcesPath, url);
 			}
 
 			Feature.SaveInvoke(OnCardsImagesLoaded);
@@ -693,10 +693,11 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 		return Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork || Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork;
 	}
 
+	//default Windows time server
+	public static string ntpServer = "time.windows.com";
+
 	public static  DateTime GetNetworkTime()
 	{
-		//default Windows time server
-		const string ntpServer = "time.windows.com";
 
 		// NTP message size - 48 bytes
 		var ntpData = new byte[48];

@@ -83,12 +83,19 @@ namespace Prototype
 
         public static void WaitAllowLoadingCallback(Action on_alloweed_loading)
         {
-            CoroutineHandler.Start(WaitAllowLoading());
+            CoroutineHandler.Start(CallbackWhenAllowed(WaitAllowLoading(), on_alloweed_loading));
         }
 
         public static void WaitAllowLoadingCallback(Action on_alloweed_loading, Func<bool> IsStillWaitReachable)
         {
-            CoroutineHandler.Start(WaitAllowLoading(IsStillWaitReachable));
+            CoroutineHandler.Start(CallbackWhenAllowed(WaitAllowLoading(IsStillWaitReachable), on_alloweed_loading));
+        }
+
+        static IEnumerator CallbackWhenAllowed(IEnumerator wait, Action on_alloweed_loading)
+        {
+            yield return wait;
+            if (Application.internetReachability != NetworkReachability.NotReachable)
+                on_alloweed_loading();
         }
 
         static bool AlwaysWaitConnetion()

@@ -1,0 +1,8 @@
+namespace ProjectCardGame.Models
+{
+    public enum DeckType
+    {
+        Default,
+        Custom
+    }
+}

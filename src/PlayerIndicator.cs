@@ -1,0 +1,8 @@
+public enum PlayerIndicator
+{
+    NickName,
+    Level,
+    Exp,
+    ExpToLevel,
+    CoinsAmount
+}

@@ -1,0 +1,7 @@
+public enum URL
+{
+    Site,
+    SiteRules,
+    Community,
+    GooglePlay
+}
