@@ -13,5 +13,6 @@ public static class UserData
         PlayerModel.NickName = nickName;
         PlayerModel.Exp = exp;
         PlayerModel.CoinsAmount = coinsAmount;
+        PlayerModel.HasAvatar = false;
     }
 }
