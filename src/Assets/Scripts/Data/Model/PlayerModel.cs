@@ -34,14 +34,14 @@ namespace Assets.Scripts.Data.Model
 			set
 			{
 				_exp = value;
-				Feature.SaveInvoke(OnXpChanged, value);
-
 				var level = SingletonMonoBehaviour<LevelSettings>.Instance.GetLevel(value);
 				if (level != Level)
 				{
 					Level = level;
 					Feature.SaveInvoke(OnLevelChanged, level);
 				}
+
+				Feature.SaveInvoke(OnXpChanged, value);
 			}
 		}
 
