@@ -62,9 +62,11 @@ namespace UnityEngine
 			}
 			foreach (var component in components)
 			{
-				Engine.Send(component, "Awake");
 				if (component.gameObject.activeInHierarchy)
+				{
+					component.Wake();
 					Engine.Send(component, "OnEnable");
+				}
 			}
 			return clone;
 		}
@@ -77,6 +79,7 @@ namespace UnityEngine
 			{
 				var clone = (Component)component.MemberwiseClone();
 				clone.gameObject = copy;
+				clone.awake = false;
 				copy.components.Add(clone);
 				map[component] = clone;
 				if (clone is Transform transform)
@@ -134,7 +137,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Adds the required components first, then calls Awake and, when active, OnEnable. A
+		/// Adds the required components first, then, when active, calls Awake and OnEnable. A
 		/// RectTransform replaces the object's Transform.
 		/// </summary>
 		public Component AddComponent(Type type)
@@ -152,9 +155,11 @@ namespace UnityEngine
 				transform = rect;
 			}
 			Attach(component);
-			Engine.Send(component, "Awake");
 			if (activeInHierarchy)
+			{
+				component.Wake();
 				Engine.Send(component, "OnEnable");
+			}
 			return component;
 		}
 
@@ -187,7 +192,11 @@ namespace UnityEngine
 		internal void Broadcast(string message)
 		{
 			foreach (var component in components.ToArray())
+			{
+				if (message == "OnEnable")
+					component.Wake();
 				Engine.Send(component, message);
+			}
 			foreach (var child in transform.children.ToArray())
 				if (child.gameObject.activeSelf)
 					child.gameObject.Broadcast(message);
@@ -209,6 +218,17 @@ namespace UnityEngine
 
 	public class Component : Object
 	{
+		internal bool awake;
+
+		/// <summary>Awake once, when the object is first active: Unity defers it on an inactive object.</summary>
+		internal void Wake()
+		{
+			if (awake)
+				return;
+			awake = true;
+			Engine.Send(this, "Awake");
+		}
+
 		public GameObject gameObject { get; internal set; }
 
 		public Transform transform
