@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-	public enum Ease { Linear, InCubic, OutCubic }
+	public enum Ease { Linear, InCubic }
 
 	public delegate void TweenCallback();
 
@@ -58,7 +58,7 @@ namespace DG.Tweening
 		{
 			elapsed += settings.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime;
 			var t = duration <= 0 ? 1 : Math.Min(1, elapsed / duration);
-			apply(settings.ease == Ease.InCubic ? t * t * t : settings.ease == Ease.OutCubic ? 1 - (1 - t) * (1 - t) * (1 - t) : t);
+			apply(settings.ease == Ease.InCubic ? t * t * t : t);
 			if (t < 1)
 				return true;
 			settings.onComplete?.Invoke();

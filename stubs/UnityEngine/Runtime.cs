@@ -44,7 +44,7 @@ namespace UnityEngine
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-	public enum KeyCode { Escape, Space }
+	public enum KeyCode { Escape }
 
 	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
@@ -177,10 +177,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") => Load().TryGetValue(key, out var value) ? value : defaultValue;
 
 		public static void SetString(string key, string value) => Set(key, value);
-
-		public static void Save()
-		{
-		}
 	}
 
 	public static class Application
