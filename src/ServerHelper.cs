@@ -698,7 +698,6 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 
 	public static  DateTime GetNetworkTime()
 	{
-
 		// NTP message size - 48 bytes
 		var ntpData = new byte[48];
 
