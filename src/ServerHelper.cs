@@ -139,6 +139,10 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 		if (url.Count() == 1 && int.Parse(url) == 0)
 		{
 			Debug.Log("Default Avatar");
+			if (!isCurrentPlayer)
+			{
+				IsOpponentHasAvatar = false;
+			}
 		}
 		else
 		{
@@ -259,6 +263,7 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 				{
 					var replacedCard = set.cards.First(card => card.currentId == gameCard.currentId);
 					set.cards.Remove(replacedCard);
+					config.cards.Remove(replacedCard);
 				}
 				
 				databaseCards.Add(dataBaseCard);

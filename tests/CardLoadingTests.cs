@@ -77,6 +77,7 @@ public class CardLoadingTests : StandIn
 		}
 		var basic = GameManager.Instance.config.cardSets.First(s => s.name == "Basic");
 		Assert.Equal(new[] { "Potion", "Goblin" }, basic.cards.Select(c => c.name).OrderBy(n => n == "Goblin"));
+		Assert.Single(GameManager.Instance.config.cards, c => c.name.EndsWith("Goblin"));
 	}
 
 	[Fact]

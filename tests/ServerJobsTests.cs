@@ -179,6 +179,8 @@ public class ServerJobsTests : StandIn
 		server.AddTournamentBattleResult(Battle(me, me));
 		Assert.Equal($"True|0{me},1{me}", Show(TournamentStageController.currentTournament));
 		Sees(server, Tournament, $"True|0{me},1{me}");
+		server.UpdateTournamentPayStat(server.databaseTournaments[0], false);
+		Sees(server, Tournament, $"False|0{me},1{me}");
 	}
 
 	[Fact]
@@ -186,9 +188,9 @@ public class ServerJobsTests : StandIn
 	{
 		var server = SignIn(Mail());
 		var me = UserData.PlayerModel.NickName;
-		server.UpdateTournamentPayStat(server.databaseTournaments[0], true);
 		foreach (var lost in new[] { true, false })
 		{
+			server.UpdateTournamentPayStat(server.databaseTournaments[0], true);
 			Sees(server, Tournament, "True|");
 			server.AddTournamentBattleResult(Battle(me, me));
 			Sees(server, Tournament, $"True|0{me}");
@@ -201,9 +203,8 @@ public class ServerJobsTests : StandIn
 			else
 				server.RemoveUserBattlesRecords(t);
 			Assert.Equal("False|", Show(t));
+			Sees(server, Tournament, "False|");
 		}
-		server.UpdateTournamentPayStat(server.databaseTournaments[0], false);
-		Sees(server, Tournament, "False|");
 	}
 
 	[Fact]
@@ -227,11 +228,11 @@ public class ServerJobsTests : StandIn
 	public void OpponentAvatarIsSavedWhenTheServerHasOneAndInitedEitherWay()
 	{
 		var file = Path.Combine(Application.persistentDataPath, "Opponent Avatar.png");
+		var server = new GameObject("Server").AddComponent<ServerHelper>();
 		foreach (var nick in new[] { "Player", Guid.NewGuid().ToString("N") })
 		{
 			File.Delete(file);
 			UserData.PlayerModel.HasAvatar = false;
-			var server = new GameObject("Server").AddComponent<ServerHelper>();
 			var inited = false;
 			Action set = () => inited = true;
 			ServerHelper.OnOpponentInited += set;
@@ -265,6 +266,8 @@ public class ServerJobsTests : StandIn
 		GoogleAnalytics.LogEvent("Cards & Shop", "Buy " + id, "CLIENT_ID", 5);
 		var q = HttpUtility.ParseQueryString(Hit("Buy+" + id));
 		Assert.Equal(("event", "Cards & Shop", "5", q["cid"]), (q["t"], q["ec"], q["ev"], q["el"]));
+		GoogleAnalytics.LogEvent("Cards", "Label " + id, "Golem & Co=1");
+		Assert.Equal("Golem & Co=1", HttpUtility.ParseQueryString(Hit("Label+" + id))["el"]);
 		foreach (var fatal in new[] { true, false })
 		{
 			GoogleAnalytics.LogError($"Null & {fatal} {id}", fatal);

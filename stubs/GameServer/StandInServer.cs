@@ -233,6 +233,10 @@ namespace GameServer
 					return "1";
 				case "RemoveTournamentBattles.php":
 					battles.RemoveAll(b => b[0] == tid && (b[2] == nick || b[3] == nick));
+					foreach (var p in players.Where(p => p[2] == nick))
+					{
+						paid.Remove(tid + "|" + p[0]);
+					}
 					return "1";
 				case "GetDefaultDecks.php":
 					return Rows(decks, '&');
