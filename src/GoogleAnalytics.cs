@@ -67,6 +67,10 @@ public static class GoogleAnalytics
 	#if UNITY_ANDROID
 		currentID = settings.android_analytics_id;
 		if (string.IsNullOrEmpty(currentID)) currentID = AndroidPropertyID;
+	#elif UNITY_IOS
+		currentID = IOSPropertyID;
+	#elif UNITY_WSA
+		currentID = WPPropertyID;
 	#endif
 
 		return currentID;

@@ -51,7 +51,7 @@ public class LinkButton : MonoBehaviour
     {
         if (_urlsWhitchNeedSiteLogin.Contains(_targetUrl))
         {
-            var url = _defaultUrl + "auto-login.php?u=" + ServerHelper.userEmail 
+            var url = _defaultUrl + "auto-login.php?u=" + WWW.EscapeURL(ServerHelper.userEmail) 
                                   + "&reDir=" + _currentUrl;
 
             Debug.Log(url);

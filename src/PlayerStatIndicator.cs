@@ -40,6 +40,8 @@ public class PlayerStatIndicator : MonoBehaviour
 
     private void OnEnable()
     {
+        UpdateIndicator();
+
         switch (_playerIndicator)
         {
             case PlayerIndicator.Level:

@@ -76,6 +76,11 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 		form.AddField("userEmailPost", email);
 		var www = new WWW(_checkPlayerStatsURL, form);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			Debug.LogError(www.error);
+			yield break;
+		}
 		ServerCheckHandler(www.text, email);
 	}
 	
@@ -107,6 +112,11 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 		form.AddField("userEmailPost", email);
 		var www = new WWW(_getPlayerStatsURL, form);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			Debug.LogError(www.error);
+			yield break;
+		}
 		
 		var receivedData = www.text.Split('|');
 		
@@ -712,11 +722,12 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 		var addresses = Dns.GetHostEntry(ntpServer).AddressList;
 
 		//The UDP port number assigned to NTP is 123
-		var ipEndPoint = new IPEndPoint(addresses[0], 123);
+		var ipEndPoint = new IPEndPoint(addresses.First(a => a.AddressFamily == AddressFamily.InterNetwork), 123);
 
 		using (var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
 		{
 			socket.Connect(ipEndPoint);
+			socket.ReceiveTimeout = 3000;
 			socket.Send(ntpData);
 			socket.Receive(ntpData);
 			socket.Close();

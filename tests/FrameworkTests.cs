@@ -87,7 +87,7 @@ public class FrameworkTests : StandIn
 		Engine.Frame();
 		Array.ForEach(links, Click);
 		ServerHelper.userEmail = email;
-		Assert.Equal(new[] { "http://game-site.example/auto-login.php?u=p@example.com&reDir=http://game-site.example/game-rules/", "", "http://open.example/" }, Engine.openedURLs);
+		Assert.Equal(new[] { "http://game-site.example/auto-login.php?u=p%40example.com&reDir=http://game-site.example/game-rules/", "", "http://open.example/" }, Engine.openedURLs);
 	}
 
 	[Fact]

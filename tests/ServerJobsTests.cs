@@ -156,6 +156,8 @@ public class ServerJobsTests : StandIn
 		texts[5].gameObject.SetActive(false);
 		p.Exp = 0;
 		Assert.Equal(new[] { "Hero", "1", "0", "0/50", "7", "50/250" }, texts.Select(t => t.text));
+		texts[5].gameObject.SetActive(true);
+		Assert.Equal("0/50", texts[5].text);
 	}
 
 	static TournamentBattle Battle(string first, string winner) => new TournamentBattle(new[] { "9", first, "Rival", winner });

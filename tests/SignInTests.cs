@@ -2,8 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Assets.Scripts.Data.Model;
 using CCGKit;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +54,37 @@ public class SignInTests : StandIn
 		// The lost battle of tournament 1 and the records of the expired tournament 2 are gone from the server.
 		server = SignIn("player@example.com");
 		Assert.All(server.databaseTournaments, t => Assert.Empty(t.TournamentBattles));
+	}
+
+	[Fact]
+	public async Task FailedSignInRequestOrSilentTimeServerEndsWithAnError()
+	{
+		var output = Console.Out;
+		var web = Environment.GetEnvironmentVariable("STANDIN_WEB_BASE");
+		var log = new StringWriter();
+		Console.SetOut(log);
+		Environment.SetEnvironmentVariable("STANDIN_WEB_BASE", "http://127.0.0.1:1");
+		new GameObject("Server").AddComponent<ServerHelper>().CheckPlayerStats("x@example.com");
+		Engine.RunUntil(() => log.ToString().Contains("Error: "), 500);
+		Environment.SetEnvironmentVariable("STANDIN_WEB_BASE", web);
+		Console.SetOut(output);
+		Assert.Contains("Error: ", log.ToString());
+		Assert.DoesNotContain("Exception", log.ToString());
+
+		// The time server's reply is lost: the stand-in's socket is swapped for one that never answers.
+		var ntp = typeof(StandInServer).GetField("ntp", BindingFlags.NonPublic | BindingFlags.Instance);
+		((UdpClient)ntp.GetValue(Server)).Close();
+		try
+		{
+			using var silent = new UdpClient(new IPEndPoint(IPAddress.Loopback, 123));
+			await Task.Run(() => Assert.Throws<SocketException>(() => ServerHelper.GetNetworkTime())).WaitAsync(TimeSpan.FromSeconds(10));
+		}
+		finally
+		{
+			ntp.SetValue(Server, new UdpClient(new IPEndPoint(IPAddress.Loopback, 123)));
+			var loop = typeof(StandInServer).GetMethod("NtpLoop", BindingFlags.NonPublic | BindingFlags.Instance);
+			new Thread(() => loop.Invoke(Server, null)) { IsBackground = true }.Start();
+		}
 	}
 
 	[Fact]
