@@ -143,6 +143,11 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 		form.AddField("userNickPost", nickName);
 		var www = new WWW(_getUserAvatar, form);
 		yield return www;
+		if (!string.IsNullOrEmpty(www.error))
+		{
+			Debug.LogError(www.error);
+			yield break;
+		}
 		
 		var url = www.text;
 		

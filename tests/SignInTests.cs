@@ -64,12 +64,16 @@ public class SignInTests : StandIn
 		var log = new StringWriter();
 		Console.SetOut(log);
 		Environment.SetEnvironmentVariable("STANDIN_WEB_BASE", "http://127.0.0.1:1");
-		new GameObject("Server").AddComponent<ServerHelper>().CheckPlayerStats("x@example.com");
-		Engine.RunUntil(() => log.ToString().Contains("Error: "), 500);
+		var server = new GameObject("Server").AddComponent<ServerHelper>();
+		server.CheckPlayerStats("x@example.com");
+		UserData.PlayerModel.HasAvatar = false;
+		server.LoadAvatar("x", true);
+		Engine.RunUntil(() => log.ToString().Split("Error: ").Length > 2, 500);
 		Environment.SetEnvironmentVariable("STANDIN_WEB_BASE", web);
 		Console.SetOut(output);
-		Assert.Contains("Error: ", log.ToString());
+		Assert.Equal(3, log.ToString().Split("Error: ").Length);
 		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.False(UserData.PlayerModel.HasAvatar);
 
 		// The time server's reply is lost: the stand-in's socket is swapped for one that never answers.
 		var ntp = typeof(StandInServer).GetField("ntp", BindingFlags.NonPublic | BindingFlags.Instance);
