@@ -127,11 +127,10 @@ public class DatabaseCard
     {
         // The pool is expected to return a PayResourceCost here, since the cast gives null for any
         // other type.
-        object cost = GameObjectPool.GetCost();
-        PayResourceCost resource = cost as PayResourceCost;
+        PayResourceCost resource = GameObjectPool.GetCost() as PayResourceCost;
         resource.statId = PayingStat;
         resource.value = PayingStatVal;
-        card.costs.Add(cost as Cost);
+        card.costs.Add(resource);
     }
 
     /// <summary>
@@ -140,31 +139,26 @@ public class DatabaseCard
     /// </summary>
     private void TransformPropertiesPart(Card card)
     {
-        object prop1 = GameObjectPool.GetProp1();
-        object prop2 = GameObjectPool.GetProp2();
-        object prop3 = GameObjectPool.GetProp3();
-        object prop4 = GameObjectPool.GetProp4();
+        StringProperty textProperty = GameObjectPool.GetTextProperty() as StringProperty;
+        StringProperty pictureProperty = GameObjectPool.GetPictureProperty() as StringProperty;
+        IntProperty maxCopiesProperty = GameObjectPool.GetMaxCopiesProperty() as IntProperty;
+        StringProperty materialProperty = GameObjectPool.GetMaterialProperty() as StringProperty;
 
-        StringProperty stringProperty1 = prop1 as StringProperty;
-        StringProperty stringProperty2 = prop2 as StringProperty;
-        IntProperty intProperty = prop3 as IntProperty;
-        StringProperty materialProperty = prop4 as StringProperty;
+        textProperty.name = "Text";
+        textProperty.value = Description;
 
-        stringProperty1.name = "Text";
-        stringProperty1.value = Description;
+        pictureProperty.name = "Picture";
+        pictureProperty.value = ImageName;
 
-        stringProperty2.name = "Picture";
-        stringProperty2.value = ImageName;
-
-        intProperty.name = "MaxCopies";
-        intProperty.value = MaxCopies;
+        maxCopiesProperty.name = "MaxCopies";
+        maxCopiesProperty.value = MaxCopies;
 
         materialProperty.name = "Material";
         materialProperty.value = null;
 
-        card.properties.Add(stringProperty1);
-        card.properties.Add(stringProperty2);
-        card.properties.Add(intProperty);
+        card.properties.Add(textProperty);
+        card.properties.Add(pictureProperty);
+        card.properties.Add(maxCopiesProperty);
         card.properties.Add(materialProperty);
     }
 
@@ -304,10 +298,9 @@ public class DatabaseCard
         }
 
         // The chosen target type needs a public parameterless constructor.
-        object targ = Activator.CreateInstance(subTypes[TargetID]);
-        Target ability = targ as Target;
+        Target target = Activator.CreateInstance(subTypes[TargetID]) as Target;
 
-        abilityEnterTable.target = ability;
+        abilityEnterTable.target = target;
 
         card.abilities.Add(abilityEnterTable);
     }

@@ -7,10 +7,10 @@ using UnityEngine;
 public static class GameObjectPool
 {
     public static List<object> costs = new List<object>();
-    public static List<object> props1 = new List<object>();
-    public static List<object> props2 = new List<object>();
-    public static List<object> props3 = new List<object>();
-    public static List<object> props4 = new List<object>();
+    public static List<object> textProperties = new List<object>();
+    public static List<object> pictureProperties = new List<object>();
+    public static List<object> maxCopiesProperties = new List<object>();
+    public static List<object> materialProperties = new List<object>();
     public static List<OnCardEnteredZoneTrigger> triggers = new List<OnCardEnteredZoneTrigger>();
     public static List<EffectType> effects = new List<EffectType>();
 
@@ -31,18 +31,18 @@ public static class GameObjectPool
             // The fixed indices pick types by the order GetAllDerivedTypes returns them, so adding
             // or removing a derived type can change what is built here.
             var cost = Activator.CreateInstance(costTypes[0]);
-            var prop1 = Activator.CreateInstance(propTypes[1]);
-            var prop2 = Activator.CreateInstance(propTypes[1]);
-            var prop3 = Activator.CreateInstance(propTypes[0]);
-            var prop4 = Activator.CreateInstance(propTypes[1]);
+            var textProperty = Activator.CreateInstance(propTypes[1]);
+            var pictureProperty = Activator.CreateInstance(propTypes[1]);
+            var maxCopiesProperty = Activator.CreateInstance(propTypes[0]);
+            var materialProperty = Activator.CreateInstance(propTypes[1]);
             // If that type is not an OnCardEnteredZoneTrigger, the cast stores null.
             var trigger = Activator.CreateInstance(triggerTypes[3]) as OnCardEnteredZoneTrigger;
 
             costs.Add(cost);
-            props1.Add(prop1);
-            props2.Add(prop2);
-            props3.Add(prop3);
-            props4.Add(prop4);
+            textProperties.Add(textProperty);
+            pictureProperties.Add(pictureProperty);
+            maxCopiesProperties.Add(maxCopiesProperty);
+            materialProperties.Add(materialProperty);
             triggers.Add(trigger);
         }
 
@@ -53,8 +53,7 @@ public static class GameObjectPool
         {
             for (int j = 0; j < effectTypes.Count; j++)
             {
-                Type eTypes = effectTypes[j];
-                Effect effect = Activator.CreateInstance(eTypes) as Effect;
+                Effect effect = Activator.CreateInstance(effectTypes[j]) as Effect;
                 EffectType eType = new EffectType(j,effect);
                 effects.Add(eType);
             }
@@ -71,32 +70,32 @@ public static class GameObjectPool
         return cost;
     }
 
-    public static object GetProp1()
+    public static object GetTextProperty()
     {
-        var prop = props1.First();
-        props1.Remove(prop);
+        var prop = textProperties.First();
+        textProperties.Remove(prop);
         return prop;
     }
 
-    public static object GetProp2()
+    public static object GetPictureProperty()
     {
-        var prop = props2.First();
-        props2.Remove(prop);
+        var prop = pictureProperties.First();
+        pictureProperties.Remove(prop);
         return prop;
     }
 
 
-    public static object GetProp3()
+    public static object GetMaxCopiesProperty()
     {
-        var prop = props3.First();
-        props3.Remove(prop);
+        var prop = maxCopiesProperties.First();
+        maxCopiesProperties.Remove(prop);
         return prop;
     }
 
-    public static object GetProp4()
+    public static object GetMaterialProperty()
     {
-        var prop = props4.First();
-        props4.Remove(prop);
+        var prop = materialProperties.First();
+        materialProperties.Remove(prop);
         return prop;
     }
 
@@ -120,10 +119,10 @@ public static class GameObjectPool
     private static void ClearLists()
     {
         costs.Clear();
-        props1.Clear();
-        props2.Clear();
-        props3.Clear();
-        props4.Clear();
+        textProperties.Clear();
+        pictureProperties.Clear();
+        maxCopiesProperties.Clear();
+        materialProperties.Clear();
         triggers.Clear();
         effects.Clear();
     }
