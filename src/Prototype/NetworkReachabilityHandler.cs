@@ -15,7 +15,7 @@ namespace Prototype
 
         private static Func<bool> AlwaysWaitConnection = AlwaysWaitConnetion;
 
-        public static string LangTextWaitNetworcConnection()
+        public static string LangTextWaitNetworkConnection()
         {
             if (Languages.GetLanguage() == Languages.Language.Russian)
                 return "Ожидание сетевого подключения";
@@ -42,7 +42,7 @@ namespace Prototype
                     case NetworkReachability.NotReachable:
                         if (IsStillWaitReachable())
                         {
-                            WarningPanel.Show(NetworkReachabilityHandler.LangTextWaitNetworcConnection(), true);
+                            WarningPanel.Show(NetworkReachabilityHandler.LangTextWaitNetworkConnection(), true);
                             do
                             {
                                 yield return null;
@@ -60,7 +60,7 @@ namespace Prototype
                     case NetworkReachability.ReachableViaCarrierDataNetwork:
                         if (isUseWiFiOnly)
                         {
-                            ShowWrarningWiFiOnly();
+                            ShowWarningWiFiOnly();
                             do
                             {
                                 yield return null;
@@ -81,21 +81,21 @@ namespace Prototype
             }           
         }
 
-        public static void WaitAllowLoadingCallback(Action on_alloweed_loading)
+        public static void WaitAllowLoadingCallback(Action on_allowed_loading)
         {
-            CoroutineHandler.Start(CallbackWhenAllowed(WaitAllowLoading(), on_alloweed_loading));
+            CoroutineHandler.Start(CallbackWhenAllowed(WaitAllowLoading(), on_allowed_loading));
         }
 
-        public static void WaitAllowLoadingCallback(Action on_alloweed_loading, Func<bool> IsStillWaitReachable)
+        public static void WaitAllowLoadingCallback(Action on_allowed_loading, Func<bool> IsStillWaitReachable)
         {
-            CoroutineHandler.Start(CallbackWhenAllowed(WaitAllowLoading(IsStillWaitReachable), on_alloweed_loading));
+            CoroutineHandler.Start(CallbackWhenAllowed(WaitAllowLoading(IsStillWaitReachable), on_allowed_loading));
         }
 
-        static IEnumerator CallbackWhenAllowed(IEnumerator wait, Action on_alloweed_loading)
+        static IEnumerator CallbackWhenAllowed(IEnumerator wait, Action on_allowed_loading)
         {
             yield return wait;
             if (Application.internetReachability != NetworkReachability.NotReachable)
-                on_alloweed_loading();
+                on_allowed_loading();
         }
 
         static bool AlwaysWaitConnetion()
@@ -103,7 +103,7 @@ namespace Prototype
             return true;
         }
 
-        private static void ShowWrarningWiFiOnly()
+        private static void ShowWarningWiFiOnly()
         {
             string text, text_btn;
             if (Languages.GetLanguage() == Languages.Language.Russian)
@@ -116,9 +116,7 @@ namespace Prototype
                 text = "Recommended to use Wi-Fi only";
                 text_btn = "Using Wi-Fi only";
             }
-            WarningPanel panel = WarningPanel.Show(text, true).SetToggle(text_btn, null, true);
-            WarningPanel accepted = panel.OnAccept(WarningMessageAcceptCallback, true);
-            accepted.OnCancel(WarningMessageCancelCallback);
+            WarningPanel.Show(text, true).SetToggle(text_btn, null, true).OnAccept(WarningMessageAcceptCallback, true).OnCancel(WarningMessageCancelCallback);
         }
 
         public static void WarningMessageAccept()
