@@ -8,7 +8,7 @@ public class BattlePair : MonoBehaviour
 
 
 
-    public void ActivateAllPlayersPlaces(TournamentBattle battle, Color activateColor, Color winnerColor, Color looserColor)
+    public void ActivateAllPlayersPlaces(TournamentBattle battle, Color activateColor, Color winnerColor, Color loserColor)
     {
         string currentPlayerName = UserData.PlayerModel.NickName;
 
@@ -17,12 +17,12 @@ public class BattlePair : MonoBehaviour
         if (battle.Winner.Equals(currentPlayerName))
         {
             _playerPlace.Activate(currentPlayerName, winnerColor);
-            _opponentPlace.Activate(battle.SecondPlayer, looserColor);
+            _opponentPlace.Activate(battle.SecondPlayer, loserColor);
         }
         else
         {
             _opponentPlace.Activate(battle.SecondPlayer, winnerColor);
-            _playerPlace.Activate(currentPlayerName, looserColor);
+            _playerPlace.Activate(currentPlayerName, loserColor);
         }
     }
 

@@ -21,7 +21,7 @@ public class LinkButton : MonoBehaviour
         { URL.GooglePlay, string.Empty }
     };
 
-    private List<URL> _urlsWhitchNeedSiteLogin = new List<URL>()
+    private List<URL> _urlsWhichNeedSiteLogin = new List<URL>()
     {
         URL.Site,
         URL.SiteRules,
@@ -49,7 +49,7 @@ public class LinkButton : MonoBehaviour
 
     private void LoadURL()
     {
-        if (_urlsWhitchNeedSiteLogin.Contains(_targetUrl))
+        if (_urlsWhichNeedSiteLogin.Contains(_targetUrl))
         {
             var url = _defaultUrl + "auto-login.php?u=" + WWW.EscapeURL(ServerHelper.userEmail) 
                                   + "&reDir=" + _currentUrl;

@@ -103,9 +103,9 @@ public class PlayerStatIndicator : MonoBehaviour
                 break;
             case PlayerIndicator.ExpToLevel:
                 var lev = UserData.PlayerModel.Level;
-                var ExpOnStartLevel = SingletonMonoBehaviour<LevelSettings>.Instance.GetLevelXp(lev);
-                var xpAmount = UserData.PlayerModel.Exp - ExpOnStartLevel;
-                var xpToLevelUp = SingletonMonoBehaviour<LevelSettings>.Instance.GetLevelXp(lev + 1) - ExpOnStartLevel;
+                var expOnStartLevel = SingletonMonoBehaviour<LevelSettings>.Instance.GetLevelXp(lev);
+                var xpAmount = UserData.PlayerModel.Exp - expOnStartLevel;
+                var xpToLevelUp = SingletonMonoBehaviour<LevelSettings>.Instance.GetLevelXp(lev + 1) - expOnStartLevel;
                 strValue = string.Format("{0}/{1}", xpAmount, xpToLevelUp);
                 break;
             case PlayerIndicator.CoinsAmount:

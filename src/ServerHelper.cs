@@ -34,7 +34,7 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 	private  string _loadTournamentsBattles = "https://cardgame.example/UnityGame/LoadTournamentsBattles.php";
 	private  string _addTournamentBattleResult = "https://cardgame.example/UnityGame/AddTournamentBattleResult.php";
 	private  string _removeTournamentBattles = "https://cardgame.example/UnityGame/RemoveTournamentBattles.php";
-	private  string _getDefaulDecks = "https://cardgame.example/UnityGame/GetDefaultDecks.php";
+	private  string _getDefaultDecks = "https://cardgame.example/UnityGame/GetDefaultDecks.php";
 	private  string _addDecksToDatabase = "https://cardgame.example/UnityGame/AddUserDeck.php";
 	private  string _updateDecksToDatabase = "https://cardgame.example/UnityGame/UpdateUserDeck.php";
 	private  string _getCustomDecks = "https://cardgame.example/UnityGame/GetUserDecks.php";
@@ -370,7 +370,7 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 
 	private  IEnumerator _GetDefaultDecks()
 	{
-		var www = new WWW(_getDefaulDecks);
+		var www = new WWW(_getDefaultDecks);
 		yield return www;
 		
 		string[] tableData = www.text.Split('&');

@@ -17,17 +17,17 @@ namespace Prototype {
 			// A Button takes priority. A Toggle is used only without one, and it plays on every
 			// change, on or off.
 			if (button)
-				button.onClick.AddListener (PlayOnCLick);
+				button.onClick.AddListener (PlayOnClick);
 			else {
 				var toggle = GetComponent<Toggle> ();
 				if (toggle)
 					toggle.onValueChanged.AddListener ((bool param) => {
-						PlayOnCLick ();
+						PlayOnClick ();
 					});
 			}
 		}
 
-		private void PlayOnCLick() {
+		private void PlayOnClick() {
 			if (enabled) {
 				AudioController.PlaySound (ClickSound);
 				Vibration.Vibrate (10);

@@ -43,7 +43,7 @@ namespace Assets.Scripts.Data.Model
 		}
 		#endregion
 
-		#region Fileds
+		#region Fields
 
 		[SerializeField] private int[] _needExpToLevel = {0, 50, 100, 250, 500, 1000, 2000, 5000, 10000, 15000};
 
