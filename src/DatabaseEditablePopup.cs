@@ -20,7 +20,7 @@ public class DatabaseEditablePopup
         Scene = data[4];
         MaxShowCount = int.Parse(data[5]);
         // Only exactly 1 activates. Any other integer gives false, and a non-number throws.
-        IsActive = int.Parse(data[6]) == 1 ? true : false;
+        IsActive = int.Parse(data[6]) == 1;
     }
     
     public override string ToString()

@@ -55,7 +55,7 @@ public static class GoogleAnalytics
 
 	private static string GetAnalyticsID()
 	{
-		return (GetPropertyID()).Trim();
+		return GetPropertyID().Trim();
 	}
 
 	private static string GetPropertyID()

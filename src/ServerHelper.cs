@@ -582,8 +582,6 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 
 		foreach (var tournament in databaseTournaments)
 		{
-			var loopTournament = tournament;
-			
 			var form = new WWWForm();
 			form.AddField("tournamentIDPost", tournament.ID);
 			form.AddField("playerNicknamePost", player.NickName);
@@ -600,7 +598,7 @@ public class ServerHelper : SingletonMonoBehaviour<ServerHelper>
 					var tournamentBattle = new TournamentBattle(tournamentBattleData);
 					Debug.Log(tournamentBattle.ToString());
 					
-					loopTournament.TournamentBattles.Add(tournamentBattle);
+					tournament.TournamentBattles.Add(tournamentBattle);
 				}
 			}
 		}

@@ -36,8 +36,7 @@ namespace Prototype {
 
 		public static GameObject Instantiate(GameObject prefab) {
 			CheckContainer ();
-			var instance = Object.Instantiate (prefab, container.transform, false);
-			return instance;
+			return Object.Instantiate (prefab, container.transform, false);
 		}
 
 		public static GameObject InstantiateUI(GameObject prefab, bool add_beginning = false) {
